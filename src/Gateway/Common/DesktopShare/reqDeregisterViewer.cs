@@ -1,0 +1,12 @@
+namespace Gateway.Common.DesktopShare
+{
+	public class reqDeregisterViewer
+	{
+		public string ClientIdToDisconnect;
+	}
+
+	public class resDeregisterViewer
+	{
+		public bool Success;
+	}
+}

@@ -1,0 +1,11 @@
+namespace Gateway.Common.DesktopShare
+{
+	public class reqGatewayConnectionInformation
+	{
+		public string GatewayPassword;
+	}
+	public class resGatewayConnectionInformation
+	{
+		public string result;
+	}
+}

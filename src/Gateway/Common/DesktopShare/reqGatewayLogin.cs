@@ -1,0 +1,11 @@
+namespace Gateway.Common.DesktopShare
+{
+	public class reqGatewayLogin
+	{
+		public string Password;
+	}
+	public class resGatewayLogin
+	{
+		public bool Allowed;
+	}
+}
