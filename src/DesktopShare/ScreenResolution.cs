@@ -80,8 +80,9 @@ namespace DesktopShare
 
                 if (HasResolution(r, res))
                 {
+                    bool changed = ChangeResolution(r);
                     dsRegistry.Write("SwitchBackResolution", false);
-                    return ChangeResolution(r);
+                    return changed;
                 }
             }
 

@@ -56,6 +56,8 @@ namespace Gateway.Common{
                     }
                 }
             }
+            if (ii == 1)
+                dataset[li++] = lc;
             byte[] ret = new byte[li];
             Array.Copy(dataset, ret, li);
             return ret;
@@ -94,12 +96,14 @@ namespace Gateway.Common{
                 } else {
                     dataset[li++] = lc;
                 }
-                if (i == _data.Length && lc != c)
+                if (i == _data.Length && (lc != c || count > MAX_COUNT))
                 {
                     dataset[li++] = c;
                 }
                 lc = c;
             }
+            if (ii == 1)
+                dataset[li++] = lc;
 
             byte[] ret = new byte[li];
             Array.Copy(dataset, ret, li);

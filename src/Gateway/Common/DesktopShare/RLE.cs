@@ -52,6 +52,8 @@ namespace Gateway.Common.DesktopShare
 				}
 				last = cur;
 			}
+			if (len == 1)
+				_buffer[pos++] = last;
 			byte[] d = new byte[pos];
 			Array.Copy(_buffer, d, pos);
 			return d;
@@ -99,12 +101,14 @@ namespace Gateway.Common.DesktopShare
 					_buffer[pos++] = last;
 				}
 		
-				if (cch == _data.Length && last != cur)
+				if (cch == _data.Length && (last != cur || count > MAX_RUN))
 				{
 					_buffer[pos++] = cur;
 				}
 				last = cur;
 			}
+			if (len == 1)
+				_buffer[pos++] = last;
 		
 			byte[] d =  new byte[pos];
 			Array.Copy(_buffer,d, pos);

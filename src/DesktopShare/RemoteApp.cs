@@ -1,0 +1,8 @@
+using System;
+
+namespace DesktopShare
+{
+    public class RemoteApp : MarshalByRefObject, RemoteObjects.IRemoteApp
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using System;
+
+namespace DesktopShare
+{
+    public class RemoteUI : MarshalByRefObject, RemoteObjects.IRemoteUI
+    {
+    }
+}

@@ -1,0 +1,8 @@
+namespace Gateway.Common.DesktopShare
+{
+	public enum GatewayAuthentication
+	{
+		None,
+		Password
+	}
+}

@@ -1,0 +1,9 @@
+namespace Gateway.Common.DesktopShare
+{
+	public enum dsActionType : byte
+	{
+		VerifyUser,
+		RequestAuthentication,
+		ViewerInformation
+	}
+}

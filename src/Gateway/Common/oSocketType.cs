@@ -1,0 +1,11 @@
+namespace Gateway.Common
+{
+    /// <summary>
+    /// Role of a connection to the socket host
+    /// </summary>
+    public enum oSocketType
+    {
+        Sender,
+        Receiver
+    }
+}
