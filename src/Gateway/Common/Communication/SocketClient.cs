@@ -109,8 +109,8 @@ namespace Gateway.Common.Communication
 				lock (_sendLock)
 				{
 					stream.Write(data, 0, data.Length);
+					Sent += data.Length;
 				}
-				Sent += data.Length;
 				return true;
 			}
 			catch (Exception ex)
