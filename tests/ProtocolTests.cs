@@ -31,11 +31,11 @@ namespace DesktopShare.Tests
 		[Fact]
 		public void dsActionReadsWhatBothByteWritersWrite()
 		{
-			// the lead byte, which ByteReader skips, then the action, two ints and the data
+			// the action, two ints and the data
 			var common = new Gateway.Common.ByteWriter();
-			common.Add((byte)0); common.Add((byte)dsActionType.ViewerInformation); common.Add(-7); common.Add(3); common.Add(new byte[] { 5, 6, 7 });
+			common.Add((byte)dsActionType.ViewerInformation); common.Add(-7); common.Add(3); common.Add(new byte[] { 5, 6, 7 });
 			var ds = new Gateway.Common.DesktopShare.ByteWriter();
-			ds.Add((byte)0); ds.Add((byte)dsActionType.ViewerInformation); ds.Add(-7); ds.Add(3); ds.Add(new byte[] { 5, 6, 7 });
+			ds.Add((byte)dsActionType.ViewerInformation); ds.Add(-7); ds.Add(3); ds.Add(new byte[] { 5, 6, 7 });
 			byte[] data = common.Merge();
 			Assert.Equal(data, ds.Merge());
 
@@ -54,7 +54,7 @@ namespace DesktopShare.Tests
 		public void BothRleClassesRoundTrip()
 		{
 			byte[] mixed = new byte[] { 1, 2, 2, 3, 3, 3, 4 }.Concat(Enumerable.Repeat((byte)5, 600)).Concat(new byte[] { 6, 6 }).ToArray();
-			foreach (byte[] data in new[] { new byte[] { 7 }, new byte[258], mixed })
+			foreach (byte[] data in new[] { new byte[0], new byte[] { 7 }, new byte[257], new byte[258], mixed })
 			{
 				Assert.Equal(data, Gateway.Common.RLE.Decode(Gateway.Common.RLE.Encode(data)));
 				Assert.Equal(data, Gateway.Common.DesktopShare.RLE.Decode(Gateway.Common.DesktopShare.RLE.Encode(data)));
@@ -71,6 +71,7 @@ namespace DesktopShare.Tests
 			Assert.Equal(16, key.Length);
 			Assert.Equal("Hello, sharer", Encryption.DecryptString(key, Encryption.EncryptString(key, "Hello, sharer")));
 			Assert.Equal("Hello, sharer", Encryption.Decrypt(key, Encryption.Encrypt(key, "Hello, sharer")));
+			Assert.Equal("Grüße, 日本", Encryption.DecryptString(key, Encryption.EncryptString(key, "Grüße, 日本")));
 			Assert.NotEqual("Hello, sharer", Encryption.DecryptString(Encryption.GetHashKey("other"), Encryption.EncryptString(key, "Hello, sharer")));
 
 			byte[] data = Enumerable.Range(0, 37).Select(i => (byte)i).ToArray();

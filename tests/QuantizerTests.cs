@@ -57,11 +57,11 @@ namespace DesktopShare.Tests
 			byte[] chunk = Assert.Single(chunks);
 			Assert.Equal(0, chunk[0]);
 			Assert.Equal(new ushort[] { 40, 3, 9, 1, 2 }, Header(chunk));
-			// row 1 up to the next 32-pixel block, with the red of the cube (index 5*36), then the escape
+			// row 1 up to the next 32-pixel block, with the red of the cube (index 5*36), then the
+			// escape; row 2 is past toY
 			byte[] row1 = Enumerable.Repeat((byte)255, 32).ToArray();
 			row1[5] = 180;
-			byte[] row2 = Enumerable.Repeat((byte)255, 40).ToArray();
-			Assert.Equal(row1.Concat(new byte[] { 251, 4 }).Concat(row2), chunk.Skip(HeaderEnd));
+			Assert.Equal(row1.Concat(new byte[] { 251, 4 }), chunk.Skip(HeaderEnd));
 		}
 
 		[Fact]

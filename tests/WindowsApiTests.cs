@@ -44,6 +44,7 @@ namespace DesktopShare.Tests
 			Assert.Equal(new[] { "640x480", "800x600", "1024x768", "1280x1024" },
 				ScreenResolution.AvailableResolutions.Select(r => r.Width + "x" + r.Height));
 			Resolution screen = ScreenResolution.CurrentResolution;
+			dsRegistry.Write("SwitchBackResolution", false);
 
 			Assert.True(ScreenResolution.ChangeResolution(Resolution.Create(800, 600)));
 			Assert.Equal("800x600", Current());
@@ -56,6 +57,14 @@ namespace DesktopShare.Tests
 			Assert.False(ScreenResolution.Restore());
 
 			Assert.False(ScreenResolution.ChangeResolution(Resolution.Create(700, 500)));
+
+			// an earlier change from 800x600 is still to be undone: a second change keeps that size
+			dsRegistry.Write("ScreenResolutionWidth", 800);
+			dsRegistry.Write("ScreenResolutionHeight", 600);
+			dsRegistry.Write("SwitchBackResolution", true);
+			Assert.True(ScreenResolution.ChangeResolution(Resolution.Create(640, 480)));
+			Assert.True(ScreenResolution.Restore());
+			Assert.Equal("800x600", Current());
 		}
 
 		[Fact]

@@ -184,6 +184,7 @@ namespace DesktopShare
 					// throws.
 					for (int i = 0; i < this._maxColors; i++)
 						this._generatedPalette.Add(conversion.Palette.Entries[i]);
+					conversion.Dispose();
 
 					FirstByteToWrite = 1;
 				}
@@ -312,7 +313,7 @@ namespace DesktopShare
 			// casts.
 			WriteFrameHeader((ushort)width, (ushort)height, frameCountHandler(), (ushort)i, (ushort)jEnd, Environment.TickCount);
 
-			for (int j = i; j < height; j++)
+			for (int j = i; j < jEnd; j++)
 			{
 				this.pSourcePixel = (int*)buffer;
 				pComparisonPixel = (int*)buffer2;

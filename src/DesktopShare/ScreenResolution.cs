@@ -92,8 +92,11 @@ namespace DesktopShare
 
         public static bool ChangeResolution(Resolution resolution)
         {
-            dsRegistry.Write("ScreenResolutionWidth", CurrentResolution.Width);
-            dsRegistry.Write("ScreenResolutionHeight", CurrentResolution.Height);
+            if (!dsRegistry.ReadBool("SwitchBackResolution"))
+            {
+                dsRegistry.Write("ScreenResolutionWidth", CurrentResolution.Width);
+                dsRegistry.Write("ScreenResolutionHeight", CurrentResolution.Height);
+            }
             dsRegistry.Write("SwitchBackResolution", true);
 
             var s = System.Windows.Forms.Screen.PrimaryScreen;

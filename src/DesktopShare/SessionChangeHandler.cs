@@ -60,8 +60,9 @@ namespace DesktopShare
                     Logger.Log("Error: Unable to register for session notification changes on handle " + _handle.ToString());
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                Logger.Log("Error: Unable to register for session notification changes: " + ex.Message);
             }
         }
 

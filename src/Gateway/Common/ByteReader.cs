@@ -13,7 +13,7 @@ namespace Gateway.Common{
             set
             {
                 _data = value;
-                pos = 1;
+                pos = 0;
             }
         }
         private int pos = 0; // current position of pointer

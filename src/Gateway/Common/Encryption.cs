@@ -82,7 +82,7 @@ namespace Gateway.Common
 			cs.Write(data, offset, data.Length - offset);
 			if (clip)
 			{
-				cs.Flush();
+				cs.FlushFinalBlock();
 				ms2.Position =0;
 				byte[] bb = new byte[4];
 				if (ms2.Read(bb, 0, 4) != 4)
@@ -107,7 +107,7 @@ namespace Gateway.Common
 		{
 			if (string.IsNullOrEmpty(data))
 				data = "";
-			byte[] b = Encrypt(key, ToArray2(data), false);
+			byte[] b = Encrypt(key, ToArray(data), false);
 			string fromString = Convert.ToBase64String(b);
 			return fromString;
 		}
@@ -116,7 +116,7 @@ namespace Gateway.Common
 			if (string.IsNullOrEmpty(data)) return string.Empty;
 			byte[] b = Convert.FromBase64String(data);
 			byte[] p = Decrypt(key, b, false);
-			string s = ToString2(p);
+			string s = ToString(p).TrimEnd('\0');
 			return s;
 		}
 

@@ -72,6 +72,8 @@ namespace Gateway.Common{
         {
             int MAX_COUNT = 255;
             int ii = _data.Length;
+            if (ii == 0)
+                return new byte[0];
             byte[] dataset = new byte[ii*2]; // dubble max
             int li = 0;
             byte lc = _data[0];
@@ -86,6 +88,8 @@ namespace Gateway.Common{
                     lc = c;
                     c = _data[i++];
                 }
+                // the last byte is left when it differs or when the run is already full
+                bool writeLast = i == _data.Length && (lc != c || count > MAX_COUNT);
                 if (i == _data.Length && lc == c && count <= MAX_COUNT)
                     count++;
                 if (count > 0)
@@ -96,7 +100,7 @@ namespace Gateway.Common{
                 } else {
                     dataset[li++] = lc;
                 }
-                if (i == _data.Length && (lc != c || count > MAX_COUNT))
+                if (writeLast)
                 {
                     dataset[li++] = c;
                 }

@@ -11,6 +11,8 @@ namespace Gateway.Common.DesktopShare
 		{
 
 			int len = _data.Length;
+			if (len == 0)
+				return new byte[0];
 			// a run of three encoded bytes expands to at most 257 bytes
 			byte[] _buffer = new byte[len*86];
 			int pos =0;
@@ -69,6 +71,8 @@ namespace Gateway.Common.DesktopShare
 			int MAX_RUN = 255;
 
 			int len = _data.Length;
+			if (len == 0)
+				return new byte[0];
 			byte[] _buffer = new byte[len*2];
 			int pos =0;
 
@@ -87,6 +91,8 @@ namespace Gateway.Common.DesktopShare
 					cur = _data[cch++];
 				}
 
+				// the last byte is left when it differs or when the run is already full
+				bool writeLast = cch == _data.Length && (last != cur || count > MAX_RUN);
 				if (cch == _data.Length && last == cur && count <= MAX_RUN)
 				{
 					count++;
@@ -101,7 +107,7 @@ namespace Gateway.Common.DesktopShare
 					_buffer[pos++] = last;
 				}
 		
-				if (cch == _data.Length && (last != cur || count > MAX_RUN))
+				if (writeLast)
 				{
 					_buffer[pos++] = cur;
 				}
