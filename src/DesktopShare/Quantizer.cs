@@ -114,8 +114,7 @@ namespace DesktopShare
 			compress = null;
 			PaletteStream.Close();
 			PaletteStream = null;
-			if (ScanBuffer != null)
-				ScanBuffer = null;
+			ScanBuffer = null;
 
 			cache.Dispose();
 			cache = null;
@@ -191,10 +190,6 @@ namespace DesktopShare
 
 				if (!this.SkipSecondPass)
 					SecondPass(sourceData, lastFrameData, width, height, bounds);
-			}
-			catch (Exception)
-			{
-				throw;
 			}
 			finally
 			{
@@ -322,7 +317,7 @@ namespace DesktopShare
 				pAbovePixel = (int*)(j != i ? firstLine : (byte*)pComparisonPixel);
 				lastPixel = 255;
 
-				int* pSourcePixelEnd = (int*)(pSourcePixel + width);
+				int* pSourcePixelEnd = pSourcePixel + width;
 
 				bufferOffset = change.FirstX[j];
 
@@ -341,7 +336,7 @@ namespace DesktopShare
 					if (endBufferOffset >= width)
 						endBufferOffset = width;
 
-					pSourcePixelEnd = (int*)(pSourcePixel + endBufferOffset);
+					pSourcePixelEnd = pSourcePixel + endBufferOffset;
 				}
 
 				// A negative FirstX emits 251,1 and empties the pixel loop. firstOffset then stays

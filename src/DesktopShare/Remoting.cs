@@ -39,12 +39,7 @@ namespace DesktopShare
                 if (_remoteApp != null)
                     return _remoteApp;
 
-                var x = Activator.GetObject(typeof(RemoteObjects.IRemoteApp), "ipc://DS_App/DS_App_Object");
-
-                RemoteObjects.IRemoteApp re2 =(RemoteObjects.IRemoteApp) x;
-
-
-                return re2;
+                return (RemoteObjects.IRemoteApp)Activator.GetObject(typeof(RemoteObjects.IRemoteApp), "ipc://DS_App/DS_App_Object");
             }
         }
 

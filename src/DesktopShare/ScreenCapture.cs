@@ -41,8 +41,7 @@ namespace DesktopShare
         public Bitmap GetAsBitmap(int monitor)
         {
             Initialize(monitor);
-            var image = cs.Capture();
-            return image;
+            return cs.Capture();
         }
 
         public void Switch(IntPtr desktop, int monitor)

@@ -73,8 +73,8 @@ namespace DesktopShare
             if (dsRegistry.ReadBool("SwitchBackResolution"))
             {
                 Resolution r = new Resolution();
-                r.Width = Convert.ToInt32(dsRegistry.ReadInt("ScreenResolutionWidth"));
-                r.Height = Convert.ToInt32(dsRegistry.ReadInt("ScreenResolutionHeight"));
+                r.Width = dsRegistry.ReadInt("ScreenResolutionWidth");
+                r.Height = dsRegistry.ReadInt("ScreenResolutionHeight");
 
                 List<Resolution> res = AvailableResolutions;
 
@@ -98,8 +98,6 @@ namespace DesktopShare
                 dsRegistry.Write("ScreenResolutionHeight", CurrentResolution.Height);
             }
             dsRegistry.Write("SwitchBackResolution", true);
-
-            var s = System.Windows.Forms.Screen.PrimaryScreen;
 
             User32.DEVMODE dm = new User32.DEVMODE();
 

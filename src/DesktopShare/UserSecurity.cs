@@ -43,14 +43,7 @@ namespace DesktopShare
             }
 
 
-            if (Result == true)
-            {
-                return true;
-            }
-            else
-            {
-                return false;
-            }
+            return Result;
         }
 
     }

@@ -24,9 +24,7 @@ namespace Gateway.Common{
         /// <returns></returns>
         public byte ReadByte()
         {
-            pos++;
-            byte b = _data[pos-1];
-            return b;
+            return _data[pos++];
         }
 
         /// <summary>

@@ -15,8 +15,7 @@ namespace Gateway.Common
 			string n= "Er. Pass the salt please";
 			byte[] saltBytes = encoder.GetBytes(n);
 			Rfc2898DeriveBytes rfc = new Rfc2898DeriveBytes(hashKey, saltBytes);
-			byte[] b = rfc.GetBytes(16);
-			return b;
+			return rfc.GetBytes(16);
 		}
 
 		public static byte[] Encrypt(byte[] key, string s)
@@ -26,15 +25,12 @@ namespace Gateway.Common
 		}
 		public static string Decrypt(byte[] key, byte[] data)
 		{
-			string b = ToString(data);
-			string dec = DecryptString(key, b);
-			return dec;
+			return DecryptString(key, ToString(data));
 		}
 		public static byte[] ToArray(string s)
 		{
 			System.Text.UTF8Encoding encoder = new UTF8Encoding();
-			byte[] b = encoder.GetBytes(s);
-			return b;
+			return encoder.GetBytes(s);
 		}
 
 		public static byte[] ToArray2(string s)
@@ -57,17 +53,14 @@ namespace Gateway.Common
 			{
 				sb.Append(Convert.ToChar(d));
 			}
-			string f = sb.ToString();
-			f = f.TrimEnd(new char[]{'\0'});
-			return f;
+			return sb.ToString().TrimEnd(new char[]{'\0'});
 		}
 
 		public static string ToString(byte[] d)
 		{
 			if (d==null) d = new byte[0];
 			System.Text.UTF8Encoding encoder = new UTF8Encoding();
-			string dd = encoder.GetString(d, 0, d.Length);
-			return dd;
+			return encoder.GetString(d, 0, d.Length);
 		}
 
 		public static byte[] Decrypt(byte[] key, byte[] data, bool clip) { return Decrypt(key, data, clip, 0); }
@@ -108,16 +101,14 @@ namespace Gateway.Common
 			if (string.IsNullOrEmpty(data))
 				data = "";
 			byte[] b = Encrypt(key, ToArray(data), false);
-			string fromString = Convert.ToBase64String(b);
-			return fromString;
+			return Convert.ToBase64String(b);
 		}
 		public static string DecryptString(byte[] key, string data)
 		{
 			if (string.IsNullOrEmpty(data)) return string.Empty;
 			byte[] b = Convert.FromBase64String(data);
 			byte[] p = Decrypt(key, b, false);
-			string s = ToString(p).TrimEnd('\0');
-			return s;
+			return ToString(p).TrimEnd('\0');
 		}
 
 		public static byte[] Encrypt(byte[] key, byte[] data, bool clip) 

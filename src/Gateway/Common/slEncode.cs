@@ -6,8 +6,7 @@ namespace Gateway.Common
 	{
 		public static byte[] Encode(object o)
 		{
-			byte[] data =  Serialization.Serializer.SerializeWithSize(o);
-			return data;
+			return Serialization.Serializer.SerializeWithSize(o);
 		}
 	}
 

@@ -209,7 +209,7 @@ namespace Gateway.Common.Communication{
             {
                 // Got a connection overview from the host
                 IdList = (o as oIdList);
-                Log(source + " Found ids " + (o as oIdList).ToString());
+                Log(source + " Found ids " + IdList.ToString());
                 if (IdList.List.Count > 0)
                 {
                     foreach (string id in IdList.List)
