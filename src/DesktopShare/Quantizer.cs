@@ -580,7 +580,7 @@ namespace DesktopShare
 						// After the first difference, scans back from the row end to find the last
 						// one. If the only difference is at index 0, LastX is 0, which SecondPass
 						// treats as "to the row end".
-						pBufferLine2 = pBufferDown(pBufferEnd, pBufferEnd2, ref firstBuffer);
+						pBufferLine2 = FindLastDifference(pBufferEnd, pBufferEnd2, ref firstBuffer);
 
 						identical = false;
 						change.LastX[i] = (int)(firstBuffer - pBufferLine);
@@ -609,7 +609,7 @@ namespace DesktopShare
 		/// Walks both rows backwards and stops before reaching firstBuffer, which is already known
 		/// to differ. firstBuffer moves only if a later difference is found.
 		/// </summary>
-		private static unsafe int* pBufferDown(int* pBufferEnd, int* pBufferEnd2, ref int* firstBuffer)
+		private static unsafe int* FindLastDifference(int* pBufferEnd, int* pBufferEnd2, ref int* firstBuffer)
 		{
 			while (pBufferEnd > firstBuffer)
 			{

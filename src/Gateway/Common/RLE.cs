@@ -16,50 +16,50 @@ namespace Gateway.Common{
         /// <returns></returns>
         public static byte[] Decode(byte[] _data)
         {
-            int ii = _data.Length;
-            if (ii == 0)
+            int len = _data.Length;
+            if (len == 0)
                 return new byte[0];
-            byte[] dataset = new byte[ii*86]; // maximum expansion of the input
-            int li = 0;
-            byte lc = _data[0];
+            byte[] dataset = new byte[len*86]; // maximum expansion of the input
+            int pos = 0;
+            byte last = _data[0];
             int i = 1;
             while (i < _data.Length )
             {
                 byte c = _data[i++];
-                if (lc != c)
+                if (last != c)
                 {
-                    dataset[li++] = lc;
+                    dataset[pos++] = last;
                     if (i == _data.Length)
                     {
-                        dataset[li++] = c;
+                        dataset[pos++] = c;
                     }
-                    lc = c;
+                    last = c;
                 }
                 else
                 {
-                    dataset[li++] = c;
-                    dataset[li++] = c;
+                    dataset[pos++] = c;
+                    dataset[pos++] = c;
                     if (i >= _data.Length)
                         break;
                     c = _data[i++];
                     for (int x = 0; x < c; x++)
                     {
-                        dataset[li++] = lc;
+                        dataset[pos++] = last;
                     }
                     if (i < _data.Length)
                     {
-                        lc = _data[i++];
+                        last = _data[i++];
                         if (i == _data.Length)
                         {
-                            dataset[li++] = lc;
+                            dataset[pos++] = last;
                         }
                     }
                 }
             }
-            if (ii == 1)
-                dataset[li++] = lc;
-            byte[] ret = new byte[li];
-            Array.Copy(dataset, ret, li);
+            if (len == 1)
+                dataset[pos++] = last;
+            byte[] ret = new byte[pos];
+            Array.Copy(dataset, ret, pos);
             return ret;
         }
 
@@ -71,46 +71,46 @@ namespace Gateway.Common{
         public static byte[] Encode(byte[] _data)
         {
             int MAX_COUNT = 255;
-            int ii = _data.Length;
-            if (ii == 0)
+            int len = _data.Length;
+            if (len == 0)
                 return new byte[0];
-            byte[] dataset = new byte[ii*2]; // dubble max
-            int li = 0;
-            byte lc = _data[0];
+            byte[] dataset = new byte[len*2]; // dubble max
+            int pos = 0;
+            byte last = _data[0];
             int i = 1;
             while (i < _data.Length )
             {
                 byte c = _data[i++];
                 int count = 0;
-                while (i < _data.Length && lc == c && count <= MAX_COUNT)
+                while (i < _data.Length && last == c && count <= MAX_COUNT)
                 {
                     count++;
-                    lc = c;
+                    last = c;
                     c = _data[i++];
                 }
                 // the last byte is left when it differs or when the run is already full
-                bool writeLast = i == _data.Length && (lc != c || count > MAX_COUNT);
-                if (i == _data.Length && lc == c && count <= MAX_COUNT)
+                bool writeLast = i == _data.Length && (last != c || count > MAX_COUNT);
+                if (i == _data.Length && last == c && count <= MAX_COUNT)
                     count++;
                 if (count > 0)
                 {
-                    dataset[li++] = lc;
-                    dataset[li++] = lc;
-                    dataset[li++] = (byte)(count-1);
+                    dataset[pos++] = last;
+                    dataset[pos++] = last;
+                    dataset[pos++] = (byte)(count-1);
                 } else {
-                    dataset[li++] = lc;
+                    dataset[pos++] = last;
                 }
                 if (writeLast)
                 {
-                    dataset[li++] = c;
+                    dataset[pos++] = c;
                 }
-                lc = c;
+                last = c;
             }
-            if (ii == 1)
-                dataset[li++] = lc;
+            if (len == 1)
+                dataset[pos++] = last;
 
-            byte[] ret = new byte[li];
-            Array.Copy(dataset, ret, li);
+            byte[] ret = new byte[pos];
+            Array.Copy(dataset, ret, pos);
             return ret;
         }
     }
